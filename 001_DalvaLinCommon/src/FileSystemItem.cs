@@ -9,6 +9,9 @@ namespace DalvaLin.Common
         {
         }
 
+        public int DirectoryChildsCount { get; set; }
+        public int FileChildsCount { get; set; }
+
 
         public override bool IsGoogleDoc
         {

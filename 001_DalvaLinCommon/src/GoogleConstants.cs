@@ -18,9 +18,16 @@ namespace DalvaLin.Common
         public const string GOOGLE_PRESENT_MIME_TYPE = "application/vnd.google-apps.presentation";
         public const string GOOGLE_SHEET_MIME_TYPE = "application/vnd.google-apps.spreadsheet";
         public const string GOOGLE_DRAW_MIME_TYPE = "application/vnd.google-apps.drawing";
+        public const string GOOGLE_FORM_MIME_TYPE = "application/vnd.google-apps.form";
         /// <summary>
         /// Export MIME type used when no format-specific one applies.
         /// </summary>
         public const string DEFAULT_EXPORT_KEY = "application/pdf";
+
+        /// <summary>
+        /// Name and description of the folder a migration puts its items under, when none is given.
+        /// </summary>
+        public const string ROOT_FOLDER_NAME = "DalvaLin_Migration";
+        public const string ROOT_FOLDER_DESCRIPTION = "Items migrated by DalvaLin.";
 	}
 }

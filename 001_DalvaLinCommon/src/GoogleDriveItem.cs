@@ -65,10 +65,10 @@ namespace DalvaLin.Common
                 switch (MimeType)
                 {
                     case "application/vnd.google-apps.document":
-                    case GoogleMimeTypeConstants.PRESENTATION:
-                    case GoogleMimeTypeConstants.SPREADSHEET:
-                    case GoogleMimeTypeConstants.DRAWING:
-                    case GoogleMimeTypeConstants.FORM:
+                    case GoogleConstants.GOOGLE_PRESENT_MIME_TYPE:
+                    case GoogleConstants.GOOGLE_SHEET_MIME_TYPE:
+                    case GoogleConstants.GOOGLE_DRAW_MIME_TYPE:
+                    case GoogleConstants.GOOGLE_FORM_MIME_TYPE:
                         return true;
                     default:
                         return false;
@@ -119,15 +119,15 @@ namespace DalvaLin.Common
             {
                 switch (googleFile.MimeType)
                 {
-                    case GoogleMimeTypeConstants.GOOGLE_DOC:
-                    case GoogleMimeTypeConstants.FORM:
+                    case GoogleConstants.GOOGLE_DOC_MIME_TYPE:
+                    case GoogleConstants.GOOGLE_FORM_MIME_TYPE:
                         // Forms share the document export format.
                         return googleFile.ExportLinks[_configuration.DocExportFormat.GetDescription()];
-                    case GoogleMimeTypeConstants.PRESENTATION:
+                    case GoogleConstants.GOOGLE_PRESENT_MIME_TYPE:
                         return googleFile.ExportLinks[_configuration.PresentExportFormat.GetDescription()];
-                    case GoogleMimeTypeConstants.SPREADSHEET:
+                    case GoogleConstants.GOOGLE_SHEET_MIME_TYPE:
                         return googleFile.ExportLinks[_configuration.SheetExportFormat.GetDescription()];
-                    case GoogleMimeTypeConstants.DRAWING:
+                    case GoogleConstants.GOOGLE_DRAW_MIME_TYPE:
                         return googleFile.ExportLinks[_configuration.DrawExportFormat.GetDescription()];
                     default:
                         return googleFile.ExportLinks["application/pdf"];

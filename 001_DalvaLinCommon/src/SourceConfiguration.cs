@@ -144,17 +144,4 @@ namespace DalvaLin.Common
 
     #endregion // Source Configuration Classes
 
-    /// <summary>
-    /// Migration source type enumeration
-    /// </summary>
-    [DataContract]
-    public enum MigrationSourceType
-    {
-        [EnumMember]
-        GoogleDrive,
-        [EnumMember]
-        SkyDrive,
-        [EnumMember]
-        FileSystem
-    }
 }

@@ -138,11 +138,11 @@ namespace DalvaLin.GUI
                     Configuration.DestinationConfiguration = new GoogleDriveDestinationConfiguration();
                     break;
 
-                case MigrationDestinationType.GoogleDriveServiceAccount:
+                case MigrationDestinationType.GoogleDriveSvcAccount:
                     Configuration.DestinationConfiguration = new GoogleDriveSvcAccountDestinationConfiguration();
                     break;
 
-                case MigrationDestinationType.S3:
+                case MigrationDestinationType.Amazon:
                     Configuration.DestinationConfiguration = new AmazonS3DestinationConfiguration();
                     break;
 
@@ -224,7 +224,7 @@ namespace DalvaLin.GUI
 
             // This is the only rejected pair: a GoogleDrive source with a
             // GoogleDriveServiceAccount destination.
-            if (sourceType == MigrationSourceType.GoogleDrive && destType == MigrationDestinationType.GoogleDriveServiceAccount)
+            if (sourceType == MigrationSourceType.GoogleDrive && destType == MigrationDestinationType.GoogleDriveSvcAccount)
             {
                 MsgUtils.ShowWarningMessage("Source not compatible with destination.");
                 return false;

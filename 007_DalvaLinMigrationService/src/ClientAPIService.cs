@@ -58,17 +58,17 @@ namespace DalvaLin.MigrationService
 				
 				switch (type)
 				{
-					case JobTypes.FileSystemMigration:
+					case JobTypes.Migration:
 					{
 						File.WriteAllBytes(GetJobDatabaseFile(config.Name), Resources.FileSystemMigration);
                         switch (config.DestinationConfiguration.MigrationConcept)
                         {
-                            case MigrationConcept.PerLevel :
+                            case MigrationConcept.Level :
                             {
 						        jobList_.Add(new PerLevelFileSystemMigreationJob(config));
 						        break;
                             }
-                            case MigrationConcept.PerUser :
+                            case MigrationConcept.User :
                             {
                                 jobList_.Add(new PerUserFileSystemMigreationJob(config));
                                 break;
@@ -325,10 +325,10 @@ namespace DalvaLin.MigrationService
 				FileSystemMigreationJob job;
                 switch (configuration.DestinationConfiguration.MigrationConcept)
                 {
-                    case MigrationConcept.PerLevel:
+                    case MigrationConcept.Level:
                         job = new PerLevelFileSystemMigreationJob(configuration);
                         break;
-                    case MigrationConcept.PerUser:
+                    case MigrationConcept.User:
                         job = new PerUserFileSystemMigreationJob(configuration);
                         break;
                     default:
@@ -396,7 +396,7 @@ namespace DalvaLin.MigrationService
 
 		private static void CheckJobIsRunning(Job job)
 		{
-			if (job.Status == JobStatus.Starting || job.Status == JobStatus.Running) {
+			if (job.Status == JobStatus.Preparing || job.Status == JobStatus.Running) {
 				throw new FaultException("Cannot perform operation with the job. Job is currently running.");
 			}
 		}
@@ -440,7 +440,7 @@ namespace DalvaLin.MigrationService
 		{
 			foreach (Job job in jobList_) { job.Stop(); }
 			foreach (Job job in jobList_)
-				if (job.Status == JobStatus.Starting || job.Status == JobStatus.Running) {
+				if (job.Status == JobStatus.Preparing || job.Status == JobStatus.Running) {
 					job.Wait();
 					logger_.Info("Job {0} successfully stopped.", job.Configuration.Name);
 				}

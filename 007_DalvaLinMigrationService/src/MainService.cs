@@ -11,7 +11,7 @@ namespace DalvaLin.MigrationService {
     public class MainService : ServiceBase
     {
         private System.ComponentModel.IContainer components = null;
-        private readonly Logging.Logger logger_ = new Logging.Logger("DalvaLin.Service", Logging.LogEntryType.Information);
+        private readonly Logging.Logger logger_ = new Logging.Logger("DalvaLin.Service", Logging.LogEntryType.Info);
         private readonly List<ServiceHost> serviceHosts_ = new List<ServiceHost>();
 
         public MainService() {

@@ -56,7 +56,7 @@ namespace A
             if (args.Name.StartsWith(resourceName))
             {
                 Stream resourceStream = asm.GetManifestResourceStream(resourceName);
-                byte[] assemblyBytes = cc232dfe050a3d11db162f73b4a8700e6.c2bf63d91868d43076af0a4facb4a9f63(97, resourceStream);
+                byte[] assemblyBytes = EmbeddedResources.ResourceDecoder.DecodeResource(97, resourceStream);
                 return Assembly.Load(assemblyBytes);
             }
             return null;

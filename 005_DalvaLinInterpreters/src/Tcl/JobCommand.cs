@@ -58,7 +58,7 @@ namespace DalvaLin.Interpreters.Tcl
                     // argument is ignored and all names are returned.
                     if (arguments.Count > 2 && arguments[2].ToString() == "-i")
                     {
-                        result = new StringList(jobs.Where(s => s.Status == JobStatus.Processing || s.Status == JobStatus.Paused).Select(s => s.Configuration.Name));
+                        result = new StringList(jobs.Where(s => s.Status == JobStatus.Running || s.Status == JobStatus.Stopped).Select(s => s.Configuration.Name));
                     }
                     else
                     {

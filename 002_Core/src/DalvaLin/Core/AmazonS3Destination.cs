@@ -59,7 +59,7 @@ namespace DalvaLin.Core
 
         public AuthorizationMethod AuthorizationMethod
         {
-            get { return AuthorizationMethod.CSP; }
+            get { return AuthorizationMethod.Amazon; }
         }
 
         public string AuthorizationUrl

@@ -10,7 +10,7 @@ using Spring.Social.OAuth1;
 using DalvaLin.Common;
 using DalvaLin.Logging;
 using DalvaLin.Utils;
-using EmbeddedStrings;
+using EmbeddedResources;
 
 namespace DalvaLin.Core
 {
@@ -66,7 +66,7 @@ namespace DalvaLin.Core
         {
             get
             {
-                return AuthorizationMethod.OAuth1;
+                return AuthorizationMethod.Dropbox;
             }
         }
 
@@ -242,7 +242,7 @@ namespace DalvaLin.Core
                 // yyyy-MM-dd_HH-mm-ss form. The timestamp makes each run's root distinct down to
                 // the second. The value is written back to the configuration so AddItem uses the
                 // same root.
-                _destinationConfiguration.DestinationRootFolder = string.Format("/{0}_{1}", StringTable.ReadString(967), DateTime.Now.ToString(FolderDateFormat));
+                _destinationConfiguration.DestinationRootFolder = string.Format("/{0}_{1}", StringTable.ReadEmbeddedString(967), DateTime.Now.ToString(FolderDateFormat));
             }
 
             // add root folder
@@ -292,7 +292,7 @@ namespace DalvaLin.Core
         {
             if (item.IsGoogleDoc)
             {
-                int idx = item.URI.IndexOf(Constants.FILEPATH_GOOGLEDOC_MIME, StringComparison.OrdinalIgnoreCase);
+                int idx = item.URI.IndexOf(GoogleDriveSource.GoogleDocDefaultExtension, StringComparison.OrdinalIgnoreCase);
                 if (idx == -1)
                 {
                     return item.MimeType;
@@ -301,7 +301,7 @@ namespace DalvaLin.Core
                 // The "+ 1" skips the single separator character after the marker, so the rest of
                 // the URI is read as the extension. An unknown extension falls back to the item's
                 // own MIME type.
-                string extension = item.URI.Substring(idx + Constants.FILEPATH_GOOGLEDOC_MIME.Length + 1);
+                string extension = item.URI.Substring(idx + GoogleDriveSource.GoogleDocDefaultExtension.Length + 1);
                 return FileSystem.GetMimeTypeByExtension(extension) ?? item.MimeType;
             }
             else

@@ -10,7 +10,6 @@ using DalvaLin.Exceptions;
 using DalvaLin.Logging;
 using DalvaLin.Utils;
 using DalvaLin.Dao;
-using DalvaLin.Reports;
 using DalvaLin.Licenses;
 using DalvaLin.ConvertPermission;
 using Environment = System.Environment;
@@ -84,14 +83,14 @@ namespace DalvaLin.Core
                 }
                 else if (ItemsCount <= 0) //Job has been created but not migrated yet
                 {
-                    Status = JobStatus.New;
+                    Status = JobStatus.NotStarted;
                 }
                 else
                 {
                     // Status is rebuilt from stored counts alone: equal totals mean Completed,
                     // anything less means the run was interrupted, so the job comes back as
                     // Pausing and resumes later.
-                    Status = ItemsCount == ItemsProcessed ? JobStatus.Completed : JobStatus.Pausing;
+                    Status = ItemsCount == ItemsProcessed ? JobStatus.Finished : JobStatus.Stopped;
                 }
             }
             catch (Exception)
@@ -214,7 +213,7 @@ namespace DalvaLin.Core
             {
                 // Only a New job is prepared; Pausing or Completed jobs skip straight to Load and
                 // reuse the item list already stored.
-                if (Status == JobStatus.New)
+                if (Status == JobStatus.NotStarted)
                 {
                     Status = JobStatus.Preparing;
                     CurrentLogger.Debug(LogMessages.JobStatus, Configuration.Name, Status);
@@ -231,13 +230,13 @@ namespace DalvaLin.Core
 
                 if (!IsCancellationRequested)
                 {
-                    Status = JobStatus.Performing;
+                    Status = JobStatus.Running;
                     CurrentLogger.Debug(LogMessages.JobStatus, Configuration.Name, Status);
                     StartWatcher();
                     Execute();
                     // Execute can end early on cancellation without throwing; the job is then
                     // Pausing so it can resume rather than being marked Completed.
-                    Status = IsCancellationRequested ? JobStatus.Pausing : JobStatus.Completed;
+                    Status = IsCancellationRequested ? JobStatus.Stopped : JobStatus.Finished;
                     CurrentLogger.Debug(LogMessages.JobStatus, Configuration.Name, Status);
                 }
                 else
@@ -245,7 +244,7 @@ namespace DalvaLin.Core
                     // Cancellation before Performing discards the prepared item list and returns
                     // the job to New, so the next run prepares again from scratch.
                     DataAccess.Reset();
-                    Status = JobStatus.New;
+                    Status = JobStatus.NotStarted;
                     CurrentLogger.Debug(LogMessages.JobStatus, Configuration.Name, Status);
                 }
             }
@@ -254,7 +253,7 @@ namespace DalvaLin.Core
                 exc = ime;
                 // A mapping error pauses the job instead of failing it, so the run can continue
                 // once the mapping is corrected.
-                Status = JobStatus.Pausing;
+                Status = JobStatus.Stopped;
                 CurrentLogger.Error(ime.Message);
                 CurrentLogger.Debug(LogMessages.JobStatus, Configuration.Name, Status);
             }
@@ -276,7 +275,7 @@ namespace DalvaLin.Core
             {
                 // Cancellation leaves exc null, so the result summary and the configuration save
                 // below still run.
-                Status = JobStatus.Pausing;
+                Status = JobStatus.Stopped;
                 CurrentLogger.Error(oce.Message);
                 CurrentLogger.Debug(LogMessages.JobStatus, Configuration.Name, Status);
             }
@@ -418,7 +417,7 @@ namespace DalvaLin.Core
                 ItemURI = item.URI,
                 IsDirectory = item.IsDirectory,
                 DestThirdPartyId = String.Empty,
-                Status = ItemStatus.Migrated
+                Status = ItemStatus.Success
             };
 
             Stopwatch sw = new Stopwatch();
@@ -527,11 +526,11 @@ namespace DalvaLin.Core
             dao.UpdateItem(result);
             IncrementItemsProcessed();
 
-            if (result.Status == ItemStatus.Migrated)
+            if (result.Status == ItemStatus.Success)
             {
                 // Only migrated items count towards the licensed data volume; items that used up
                 // their retries do not.
-                License.AddMigratedDataSize(result.ItemSize);
+                Licenses.License.AddMigratedDataSize(result.ItemSize);
             }
             IsFailedUploadDirectory(result);
             EstimateSpeedOfMigration();
@@ -609,7 +608,7 @@ namespace DalvaLin.Core
                 #endregion
 
                 #region GoogleDriveServiceAccount
-                case MigrationDestinationType.GoogleDriveServiceAccount:
+                case MigrationDestinationType.GoogleDriveSvcAccount:
                     Destination = new GoogleDriveDestinationSvcAccount(Configuration, Source);
                     break;
                 #endregion
@@ -621,7 +620,7 @@ namespace DalvaLin.Core
                 #endregion
 
                 #region Dropbox
-                case MigrationDestinationType.DropBox:
+                case MigrationDestinationType.Dropbox:
                     Destination = new DropboxDestination(Configuration, Source);
                     break;
                 #endregion
@@ -696,7 +695,7 @@ namespace DalvaLin.Core
         {
             int totalItems = DataAccess.GetTotalItems();
             int newItems = DataAccess.GetTotalItemsByStatus(ItemStatus.New);
-            int migratedItems = DataAccess.GetTotalItemsByStatus(ItemStatus.Migrated);
+            int migratedItems = DataAccess.GetTotalItemsByStatus(ItemStatus.Success);
             int failedItems = DataAccess.GetTotalItemsByStatus(ItemStatus.Failed);
 
             return String.Format(Logger.FileSystemMigrationResult, totalItems, newItems, migratedItems, failedItems);

@@ -147,11 +147,11 @@ namespace DalvaLin.Core
         }
 
         /// <summary>
-        /// Depth-first walk. Items at the top are level 1, and each subfolder recurses with level +
+        /// Depth-first walk. Items at the top are level 0, and each subfolder recurses with level +
         /// 1. Directory and file lists are materialised before the first yield, so each folder is
         /// listed once and its counts are known.
         /// </summary>
-        IEnumerable<FileSystemItem> EnumerateServerFiles(string sourceRootFolder, bool distributed, long level = 1L) {
+        IEnumerable<FileSystemItem> EnumerateServerFiles(string sourceRootFolder, bool distributed, long level = 0L) {
             var directories = Directory.EnumerateDirectories(sourceRootFolder)
                 .Select(t => FileSystemItemFactory(t, level)).ToList();
             // Names starting with "~$" are skipped, so they are never enumerated or copied.
@@ -160,14 +160,13 @@ namespace DalvaLin.Core
 
             FileSystemItem rootFileSystemItem = null;
 
-            // On a non-distributed walk, each recursive call first yields its own folder again,
-            // built from the parent path at level - 1. The root folder itself is never yielded
-            // here. On a distributed walk only the top level is listed, and a level-0 item for the
-            // root collects the counts without being yielded.
+            // Each folder is yielded once, by the walk of its parent; the item made here from the
+            // parent path only collects the counts. The root folder itself is never yielded. On a
+            // distributed walk a level-0 item for the root collects the counts.
             if (!distributed) {
                 var parentDirectory = Path.GetDirectoryName(sourceRootFolder);
                 if (sourceRootFolder != _configuration.SourceRootFolder && parentDirectory != null) {
-                    yield return rootFileSystemItem = FileSystemItemFactory(parentDirectory, level - 1);
+                    rootFileSystemItem = FileSystemItemFactory(parentDirectory, level - 1);
                 }
             } else {
                 rootFileSystemItem = FileSystemItemFactory(FileSystem.ToUNCPath(_configuration.SourceRootFolder), 0);

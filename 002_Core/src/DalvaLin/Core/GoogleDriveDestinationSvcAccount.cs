@@ -299,16 +299,16 @@ namespace DalvaLin.Core
 		public string ComposeDestMimeType( DataItem item )
 		{
 			if( item.IsDirectory )
-				return GoogleDriveConstants.FolderMimeType;
+				return GoogleConstants.GOOGLE_FOLDER_MIME_TYPE;
 			if( string.IsNullOrEmpty( item.MimeType ) )
-				return GoogleDriveConstants.DefaultNativeGoogleFormatToUse;
+				return GoogleConstants.GOOGLE_DEFAULT_MIME_TYPE;
 			if( item.IsGoogleDoc )
 			{
-				var indexOfSeperator = item.URI.IndexOf( GoogleDriveConstants.GoogleDriveNativeFormatSeparator, StringComparison.OrdinalIgnoreCase );
+				var indexOfSeperator = item.URI.IndexOf( GoogleDriveSource.GoogleDocDefaultExtension, StringComparison.OrdinalIgnoreCase );
 				// For native documents the target type comes from the extension that follows the
 				// separator in the URI; the +1 skips one more character after the separator. An
 				// unknown extension keeps the item's own type.
-				return indexOfSeperator == -1 ? item.MimeType : FileSystem.GetMimeTypeByExtension( item.URI.Substring( indexOfSeperator + GoogleDriveConstants.GoogleDriveNativeFormatSeparator.Length + 1 ) ) ?? item.MimeType;
+				return indexOfSeperator == -1 ? item.MimeType : FileSystem.GetMimeTypeByExtension( item.URI.Substring( indexOfSeperator + GoogleDriveSource.GoogleDocDefaultExtension.Length + 1 ) ) ?? item.MimeType;
 			}
 			return item.MimeType;
 		}
@@ -338,7 +338,7 @@ namespace DalvaLin.Core
 		{
 			get
 			{
-				return AuthorizationMethod.FromJsonDocument;
+				return AuthorizationMethod.Internal;
 			}
 		}
 
@@ -425,15 +425,15 @@ namespace DalvaLin.Core
 			// every user loaded afterwards gets a folder with the same name.
 			if( string.IsNullOrEmpty( _configuration.DestinationRootFolder ) )
 			{
-				_configuration.DestinationRootFolder = string.Format( "{0}_{1})", GoogleDriveConstants.RootFolderName, DateTime.Now.ToString( RootFolderNameFormat ) );
+				_configuration.DestinationRootFolder = string.Format( "{0}_{1}", GoogleConstants.ROOT_FOLDER_NAME, DateTime.Now.ToString( RootFolderNameFormat ) );
 			}
 
 			var dirMetadata = new Google.Apis.Drive.v2.Data.File
 			{
 				Title = _configuration.DestinationRootFolder,
-				Description = GoogleDriveConstants.CloudMigratorDescription,
+				Description = GoogleConstants.ROOT_FOLDER_DESCRIPTION,
 				OriginalFilename = _configuration.DestinationRootFolder,
-				MimeType = GoogleDriveConstants.FolderMimeType
+				MimeType = GoogleConstants.GOOGLE_FOLDER_MIME_TYPE
 			};
 
 			userSvc.RootId = userSvc.Service.Files.Insert( dirMetadata ).Fetch().Id;

@@ -10,7 +10,7 @@ namespace DalvaLin.Core
     using System.Security;
     using System.Threading;
     using DotNetOpenAuth.OAuth2;
-    using EmbeddedStrings;
+    using EmbeddedResources;
     using Google;
     using Google.Apis.Authentication;
     using Google.Apis.Authentication.OAuth2;
@@ -47,6 +47,12 @@ namespace DalvaLin.Core
         /// </summary>
         private const int MaxRetryCount = 5;
 
+        /// <summary>
+        /// The query parameter of a Google document's export link that names the format it is
+        /// exported in, e.g. "exportFormat=docx"; the format follows it after one character.
+        /// </summary>
+        public const string GoogleDocDefaultExtension = "exportFormat";
+
         #endregion
 
         #region Fields
@@ -77,13 +83,13 @@ namespace DalvaLin.Core
         {
             if (configuration == null)
             {
-                throw new ArgumentNullException(StringTable.ReadString(1107));
+                throw new ArgumentNullException(StringTable.ReadEmbeddedString(1107));
             }
 
             this.nativeClient = new NativeApplicationClient(GoogleAuthenticationServer.Description)
             {
-                ClientIdentifier = StringTable.ReadString(3132),
-                ClientSecret = StringTable.ReadString(3211)
+                ClientIdentifier = StringTable.ReadEmbeddedString(3132),
+                ClientSecret = StringTable.ReadEmbeddedString(3211)
             };
             this.state = GetState();
             // A configuration of another source type leaves this null, and EnumerateItems then
@@ -99,7 +105,7 @@ namespace DalvaLin.Core
         {
             get
             {
-                return AuthorizationMethod.WebLink;
+                return AuthorizationMethod.Google;
             }
         }
 
@@ -389,12 +395,12 @@ namespace DalvaLin.Core
                     {
                         switch (googleDriveItemStatus)
                         {
-                            case GoogleDriveItemStatus.Trashed:
+                            case GoogleDriveItemStatus.Owned:
                                 {
                                     // Under the Trashed status the filter compares the caller's
                                     // role on the file with a stored role name rather than reading
                                     // a trashed label.
-                                    if (file.UserPermission.Role == StringTable.ReadString(6245))
+                                    if (file.UserPermission.Role == StringTable.ReadEmbeddedString(6245))
                                     {
                                         users.Add(file);
                                     }

@@ -24,7 +24,7 @@ namespace DalvaLin.Core
 
         #region Property AuthorizationMethod
 
-        public AuthorizationMethod AuthorizationMethod { get { return AuthorizationMethod.OAuth; } }
+        public AuthorizationMethod AuthorizationMethod { get { return AuthorizationMethod.Internal; } }
 
         #endregion
 
@@ -84,7 +84,7 @@ namespace DalvaLin.Core
         /// <summary>
         /// Reported as Distributed, which tells callers to enumerate items in distributed mode.
         /// </summary>
-        public MigrationSourceType SourceType { get { return MigrationSourceType.Distributed; } }
+        public MigrationSourceType SourceType { get { return MigrationSourceType.SkyDrive; } }
 
         #endregion
 

@@ -1,0 +1,54 @@
+using System.Linq;
+using DalvaLin.Common;
+using DalvaLin.Utils;
+
+namespace DalvaLin.Core
+{
+    /// <summary>
+    /// Migrates the items level by level, a level's parents before their children, at most ThreadCount
+    /// items at once.
+    /// </summary>
+    public class PerLevelFileSystemMigreationJob : FileSystemMigreationJob
+    {
+        public PerLevelFileSystemMigreationJob(JobConfiguration configuration)
+            : base(configuration)
+        {
+        }
+
+        protected override void Execute()
+        {
+            if (Configuration.SourceConfiguration.SourceType == MigrationSourceType.GoogleDrive)
+                MigrateLevels<GoogleDriveItem>(null);
+            else
+                MigrateLevels<FileSystemItem>(null);
+        }
+
+        /// <summary>
+        /// Migrates the New items of the owner (of all owners when null) until none is left or the job
+        /// is cancelled. A failed item stays New while it has retries left, so its level comes again.
+        /// </summary>
+        protected void MigrateLevels<T>(string owner) where T : DataItem
+        {
+            using (var taskManager = new TaskManager<ItemMigrationResult>(Configuration.ThreadCount))
+            {
+                while (!IsCancellationRequested)
+                {
+                    var items = DataAccess.EnumerateNextLevel<T>(Destination.IsDistributed, owner).ToList();
+                    if (items.Count == 0)
+                        break;
+                    foreach (var item in items)
+                    {
+                        if (IsCancellationRequested)
+                            break;
+                        var finished = taskManager.CreateTask(() => MigrateItem(item, DataAccess));
+                        if (finished != null)
+                            HandleItemMigrationResult(DataAccess, finished.Result);
+                    }
+                    foreach (var task in taskManager.Tasks)
+                        HandleItemMigrationResult(DataAccess, task.Result);
+                    taskManager.Reset();
+                }
+            }
+        }
+    }
+}
