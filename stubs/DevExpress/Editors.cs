@@ -151,7 +151,7 @@ namespace DevExpress.XtraTab
             get { return (XtraTabPage)SelectedTab; }
             set { if (TabPages.Contains(value)) SelectedTab = value; }
         }
-        public int SelectedTabPageIndex { get { return SelectedIndex; } set { SelectedIndex = value; } }
+        public int SelectedTabPageIndex { get { return SelectedIndex; } }
         public void BeginInit() { }
         public void EndInit() { }
     }

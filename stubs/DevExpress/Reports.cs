@@ -26,7 +26,7 @@ namespace DevExpress.Utils
         public float Y { get; set; }
     }
 
-    public enum DefaultBoolean { Default, False }
+    public enum DefaultBoolean { False }
 }
 
 namespace DevExpress.XtraPrinting

@@ -2,14 +2,13 @@
 // <store>/google/<account>/ (store = env DALVALIN_STUB_STORE, default ./stub-store) holding, per file
 // or folder, <id>.json (title, mime type, parents, owner, permissions, MD5, size, modified date) and,
 // for uploaded content, <id>.data. A converted upload keeps its bytes and becomes a Google document
-// exported as them. Download and export links are served from the store over
-// http://localhost:8095/google/<account>/<id> to a request signed by the owner or a grantee.
+// exported as them. Download and export links are file URIs of the stored bytes; an export link ends
+// in "?exportFormat=<extension>".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Security.Cryptography;
@@ -36,7 +35,6 @@ namespace Google.Apis.Drive.v2
         internal const string Root = "root";
         internal const string FolderMime = "application/vnd.google-apps.folder";
         internal const long QuotaBytesTotal = 15L << 30;
-        private const string ServerUrl = "http://localhost:8095/google/";
 
         private static readonly DataContractJsonSerializer Json = new DataContractJsonSerializer(typeof(Entry));
         private static readonly string[] Roles = { "owner", "writer", "reader" };
@@ -57,12 +55,9 @@ namespace Google.Apis.Drive.v2
 
         private static readonly Regex Clause = new Regex(@"\G(?:^\s*|\s+and\s+)(?:'(?<p>(?:[^'\\]|\\.)*)'\s+in\s+parents|(?<f>\w+)\s*(?<op>!=|=)\s*(?:'(?<v>(?:[^'\\]|\\.)*)'|(?<v>\w+)))", RegexOptions.IgnoreCase);
 
-        private static HttpListener listener;
-
         internal DriveStore(string account)
         {
             Account = account;
-            StartServer();
         }
 
         internal string Account { get; private set; }
@@ -258,7 +253,7 @@ namespace Google.Apis.Drive.v2
 
         internal DriveFile ToFile(Entry e)
         {
-            var url = ServerUrl + Uri.EscapeDataString(e.Owner) + "/" + e.Id;
+            var url = new Uri(DataPath(e)).AbsoluteUri;
             var file = new DriveFile
             {
                 Id = e.Id, Title = e.Title, OriginalFilename = e.OriginalFilename, MimeType = e.MimeType, Description = e.Description,
@@ -271,65 +266,10 @@ namespace Google.Apis.Drive.v2
             if (e.SourceMime != null)
             {
                 file.ExportLinks = new Dictionary<string, string>();
-                file.ExportLinks[e.SourceMime] = url + "?exportFormat=" + Uri.EscapeDataString(e.SourceMime);
-                file.ExportLinks["application/pdf"] = url + "?exportFormat=application%2Fpdf";
+                file.ExportLinks[e.SourceMime] = url + "?exportFormat=" + Path.GetExtension(e.OriginalFilename ?? e.Title).TrimStart('.');
+                file.ExportLinks["application/pdf"] = url + "?exportFormat=pdf";
             }
             return file;
-        }
-
-        /// <summary>Serves download and export links (the stored bytes) on first use of the store.</summary>
-        private static void StartServer()
-        {
-            lock (Json)
-            {
-                if (listener != null)
-                    return;
-                listener = new HttpListener();
-                listener.Prefixes.Add(ServerUrl);
-                try
-                {
-                    listener.Start();
-                }
-                catch (HttpListenerException)
-                {
-                    return;
-                }
-            }
-            new Thread(() =>
-            {
-                while (true)
-                {
-                    var context = listener.GetContext();
-                    try
-                    {
-                        Serve(context);
-                    }
-                    catch (Exception)
-                    {
-                    }
-                    context.Response.Close();
-                }
-            }) { IsBackground = true }.Start();
-        }
-
-        private static void Serve(HttpListenerContext context)
-        {
-            try
-            {
-                var parts = context.Request.Url.AbsolutePath.Split('/');
-                var store = new DriveStore(Uri.UnescapeDataString(parts[2]));
-                var e = store.Read(parts[3]);
-                var bearer = context.Request.Headers["Authorization"] ?? "";
-                if (!bearer.StartsWith("Bearer ") || !store.Permissions(e).Any(p => p.Value == bearer.Substring(7)))
-                    throw new GoogleApiRequestException(403, "forbidden", "Forbidden");
-                context.Response.ContentType = e.SourceMime ?? e.MimeType;
-                using (var data = IOFile.OpenRead(DataPath(e)))
-                    data.CopyTo(context.Response.OutputStream);
-            }
-            catch (Exception ex)
-            {
-                context.Response.StatusCode = ex is GoogleApiRequestException ? ((GoogleApiRequestException)ex).RequestError.Code : 500;
-            }
         }
     }
 }

@@ -207,7 +207,10 @@ namespace DalvaLin.Core
                 Name = Path.GetFileName(fullPath),
                 IsDirectory = FileSystem.IsDirectory(fullPath),
                 ParentId = Path.GetDirectoryName(fullPath),
-                Level = level
+                Level = level,
+                // Directories carry their owner too, so a per-user destination puts them in that
+                // user's drive with the owner's files under them.
+                Owner = FileSystem.GetFileOwner(fullPath)
             };
 
             if (fileSystemItem.IsDirectory) {
@@ -227,7 +230,6 @@ namespace DalvaLin.Core
                 } catch {
                     fileSystemItem.ChecksumLocal = null;
                 }
-                fileSystemItem.Owner = FileSystem.GetFileOwner(fullPath);
                 fileSystemItem.LastModified = DateUtils.RFC3339DateTime(File.GetLastWriteTimeUtc(fullPath));
             }
             return fileSystemItem;
