@@ -44,14 +44,14 @@ namespace DalvaLin.MigrationService {
                 // Enable metadata publishing
                 var metadata = new System.ServiceModel.Description.ServiceMetadataBehavior {
                     HttpGetEnabled = true,
-                    MetadataExporter = { PolicyVersion = System.ServiceModel.Description.PolicyVersion.Policy15 }
                 };
                 // HttpGetEnabled without HttpGetUrl needs an http base address, so s.Url must use
                 // http.
                 host.Description.Behaviors.Add(metadata);
                 serviceHosts_.Add(host);
-                // All hosts begin opening before any is awaited, so they open in parallel.
-                pendingHosts.Add(host, host.BeginOpen(null, null));
+                // Hosts open one after the other: Mono's HTTP listener table breaks when two hosts on
+                // one port open at once.
+                host.Open();
             }
             logger_.Info("DalvaLin service is started.");
 

@@ -29,6 +29,7 @@ public class CoreTests : IDisposable
     public void Dispose()
     {
         Directory.Delete(tree, true);
+        Directory.Delete(Path.Combine("jobs", name), true);
     }
 
     internal static void MakeTree(string root)

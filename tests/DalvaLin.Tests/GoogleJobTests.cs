@@ -30,6 +30,7 @@ public class GoogleJobTests : IDisposable
     public void Dispose()
     {
         Directory.Delete(tree, true);
+        Directory.Delete(Path.Combine("jobs", name), true);
     }
 
     private JobConfiguration Job(DestinationConfiguration destination)

@@ -176,9 +176,10 @@ namespace DalvaLin.Core
                     }
                     catch (DropboxApiException ex)
                     {
-                        // target directory already exists
+                        // target directory already exists: taken as it is
                         if (ex.Error == DropboxApiError.OperationNotPermitted)
                         {
+                            result.DestThirdPartyId = itemId;
                             return;
                         }
                         else

@@ -1,3 +1,4 @@
+using System.Runtime.Serialization;
 using System.Linq;
 using DalvaLin.Common;
 using DalvaLin.Utils;
@@ -8,6 +9,7 @@ namespace DalvaLin.Core
     /// Migrates the items level by level, a level's parents before their children, at most ThreadCount
     /// items at once.
     /// </summary>
+    [DataContract]
     public class PerLevelFileSystemMigreationJob : FileSystemMigreationJob
     {
         public PerLevelFileSystemMigreationJob(JobConfiguration configuration)

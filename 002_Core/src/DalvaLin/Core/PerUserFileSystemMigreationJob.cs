@@ -1,3 +1,4 @@
+using System.Runtime.Serialization;
 using DalvaLin.Common;
 
 namespace DalvaLin.Core
@@ -6,6 +7,7 @@ namespace DalvaLin.Core
     /// Migrates the items user by user, each user's items level by level; it serves the destinations
     /// whose MigrationConcept is User.
     /// </summary>
+    [DataContract]
     public class PerUserFileSystemMigreationJob : PerLevelFileSystemMigreationJob
     {
         public PerUserFileSystemMigreationJob(JobConfiguration configuration)
