@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Amazon;
 using Amazon.S3.Model;
 using DalvaLin.Common;
@@ -124,5 +126,32 @@ public class CoreTests : IDisposable
             using (var dao = DalvaLin.Dao.DaoFactory.Create(name))
                 Assert.Equal(0, dao.GetTotalItems());
         }
+    }
+
+    [Fact]
+    public void RunBelowTheMigrationRateMailsTheJobsAddress()
+    {
+        Directory.Delete(tree, true);
+        Directory.CreateDirectory(tree);
+        new UnixSymbolicLinkInfo(Path.Combine(tree, "gone.txt")).CreateSymbolicLinkTo(Path.Combine(tree, "missing.txt"));
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var mails = DropboxJobTests.Listen(listener);
+        using (var job = NewJob(c =>
+        {
+            c.RetryCount = 0;
+            c.MigrationRate = 1e9;
+            c.EmailTo = "admin@example.com";
+            c.SMTPServer = "localhost";
+            c.SMTPPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            c.SMTPUser = "dalvalin@example.com";
+        }))
+        {
+            RunToTheEnd(job);
+            Assert.Equal(JobStatus.Finished, job.Status);
+        }
+        listener.Stop();
+        lock (mails)
+            Assert.Contains(mails, m => m.Contains("admin@example.com") && m.Contains("Specified migration rate: 1000000000"));
     }
 }

@@ -55,7 +55,7 @@ public class DropboxJobTests : IDisposable
     /// <summary>
     /// A tiny SMTP server on localhost that keeps each mail's text.
     /// </summary>
-    private static List<string> Listen(TcpListener listener)
+    internal static List<string> Listen(TcpListener listener)
     {
         var mails = new List<string>();
         new Thread(() =>
