@@ -82,15 +82,22 @@ namespace Google.Apis.Drive.v2
             var path = Path.Combine(Folder, id + ".json");
             if (id.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || !IOFile.Exists(path))
                 throw new GoogleApiRequestException(404, "notFound", "File not found: " + id);
-            using (var s = IOFile.OpenRead(path))
-                return (Entry)Json.ReadObject(s);
+            lock (Sync)
+                using (var s = IOFile.OpenRead(path))
+                    return (Entry)Json.ReadObject(s);
         }
+
+        /// <summary>
+        /// A job's threads read and write the store at once; one at a time keeps each file whole.
+        /// </summary>
+        private static readonly object Sync = new object();
 
         private void Save(Entry e)
         {
             Directory.CreateDirectory(Folder);
-            using (var s = IOFile.Create(Path.Combine(Folder, e.Id + ".json")))
-                Json.WriteObject(s, e);
+            lock (Sync)
+                using (var s = IOFile.Create(Path.Combine(Folder, e.Id + ".json")))
+                    Json.WriteObject(s, e);
         }
 
         private List<Entry> All()

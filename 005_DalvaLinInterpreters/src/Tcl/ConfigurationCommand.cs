@@ -89,19 +89,16 @@ namespace DalvaLin.Interpreters.Tcl
 
             var jobs = ConfigurationClientAPIClient.GetJobList().ToList();
             var index = jobs.FindIndex(job => job.Configuration.Name == (string)arguments[2]);
+            // The job takes the name given on the command line, overriding any name stored in the file.
+            configuration.Name = (string)arguments[2];
 
-            // An existing job of that name is edited in place by its list position; the loaded
-            // configuration keeps the name stored in the file.
+            // An existing job of that name is edited in place by its list position.
             if (index >= 0)
             {
                 ConfigurationClientAPIClient.EditJob(index, configuration);
             }
             else
             {
-                // A new job takes the name given on the command line, overriding any name stored
-                // in the file.
-                configuration.Name = (string)arguments[2];
-
                 ConfigurationClientAPIClient.CreateJob(JobTypes.Migration, configuration);
             }
 
