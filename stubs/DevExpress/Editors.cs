@@ -268,12 +268,14 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public object GetFocusedRow() { return _grid == null || _grid.CurrentRow == null ? null : _grid.CurrentRow.DataBoundItem; }
 
-        // Reads the DataSource again (a plain list tells no changes), keeping the focused row.
+        // Reads the DataSource again (a plain list tells no changes), keeping the focused row where it
+        // still exists. A fresh BindingContext drops the old position, past the end of a shorter list.
         public void RefreshData()
         {
             var focused = FocusedRowHandle;
             var source = _grid.DataSource;
             _grid.DataSource = null;
+            _grid.BindingContext = new BindingContext();
             _grid.DataSource = source;
             FocusedRowHandle = focused;
         }

@@ -98,6 +98,18 @@ public class GuiTests
                 grid.CurrentCell = grid[0, 0];
                 var fault = Assert.ThrowsAny<FaultException>(() => Find<Button>(main, "btnStop").PerformClick());
                 Assert.Contains("never been started", fault.Message);
+
+                // Deleting the last row's job (its Yes box answered) leaves the other job listed.
+                timer.Tick += (s, e) =>
+                {
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != main && f.Text == main.Text);
+                    box?.Controls.OfType<Button>().Single(b => b.Text.Contains("Yes")).PerformClick();
+                };
+                grid.CurrentCell = grid[0, 1];
+                timer.Start();
+                Find<Button>(main, "btnDelete").PerformClick();
+                timer.Stop();
+                Assert.Equal(new[] { "gui-listed" }, grid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[1].Value)));
             }
         }
         finally
