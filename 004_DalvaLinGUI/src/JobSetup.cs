@@ -223,7 +223,7 @@ namespace DalvaLin.GUI
             var destType = (MigrationDestinationType)cbDestinationType.SelectedIndex;
 
             // This is the only rejected pair: a GoogleDrive source with a
-            // GoogleDriveServiceAccount destination.
+            // GoogleDriveSvcAccount destination.
             if (sourceType == MigrationSourceType.GoogleDrive && destType == MigrationDestinationType.GoogleDriveSvcAccount)
             {
                 MsgUtils.ShowWarningMessage("Source not compatible with destination.");

@@ -34,7 +34,6 @@ namespace DalvaLin.MigrationService {
                 .SelectMany(s => s.GetTypes())
                 .Where(p => typeof(Core.IServiceAPI).IsAssignableFrom(p) && !p.IsAbstract);
 
-            var pendingHosts = new Dictionary<ServiceHost, IAsyncResult>();
             // Each implementing type needs a public parameterless constructor, because
             // Activator.CreateInstance builds it with no arguments.
             foreach (Core.IServiceAPI s in enumerable.Select(Activator.CreateInstance).OfType<Core.IServiceAPI>()) {
@@ -54,13 +53,6 @@ namespace DalvaLin.MigrationService {
                 host.Open();
             }
             logger_.Info("DalvaLin service is started.");
-
-            // wait for services to start
-            foreach (var h in pendingHosts) {
-                // EndOpen blocks until that host is open and rethrows its open failure, which then
-                // fails OnStart.
-                h.Key.EndOpen(h.Value);
-            }
         }
 
         protected override void OnStop() {

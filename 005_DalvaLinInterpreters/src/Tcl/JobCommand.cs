@@ -54,7 +54,7 @@ namespace DalvaLin.Interpreters.Tcl
             switch (subCommand)
             {
                 case "list":
-                    // "-i" narrows the list to jobs that are Processing or Paused; any other third
+                    // "-i" narrows the list to jobs that are Running or Stopped; any other third
                     // argument is ignored and all names are returned.
                     if (arguments.Count > 2 && arguments[2].ToString() == "-i")
                     {

@@ -87,9 +87,9 @@ namespace DalvaLin.Core
                 }
                 else
                 {
-                    // Status is rebuilt from stored counts alone: equal totals mean Completed,
+                    // Status is rebuilt from stored counts alone: equal totals mean Finished,
                     // anything less means the run was interrupted, so the job comes back as
-                    // Pausing and resumes later.
+                    // Stopped and resumes later.
                     Status = ItemsCount == ItemsProcessed ? JobStatus.Finished : JobStatus.Stopped;
                 }
             }
@@ -211,7 +211,7 @@ namespace DalvaLin.Core
             Exception exc = null;
             try
             {
-                // Only a New job is prepared; Pausing or Completed jobs skip straight to Load and
+                // Only a NotStarted job is prepared; Stopped or Finished jobs skip straight to Load and
                 // reuse the item list already stored.
                 if (Status == JobStatus.NotStarted)
                 {
@@ -235,14 +235,14 @@ namespace DalvaLin.Core
                     StartWatcher();
                     Execute();
                     // Execute can end early on cancellation without throwing; the job is then
-                    // Pausing so it can resume rather than being marked Completed.
+                    // Stopped so it can resume rather than being marked Finished.
                     Status = IsCancellationRequested ? JobStatus.Stopped : JobStatus.Finished;
                     CurrentLogger.Debug(LogMessages.JobStatus, Configuration.Name, Status);
                 }
                 else
                 {
-                    // Cancellation before Performing discards the prepared item list and returns
-                    // the job to New, so the next run prepares again from scratch.
+                    // Cancellation before Running discards the prepared item list and returns
+                    // the job to NotStarted, so the next run prepares again from scratch.
                     DataAccess.Reset();
                     Status = JobStatus.NotStarted;
                     CurrentLogger.Debug(LogMessages.JobStatus, Configuration.Name, Status);

@@ -397,7 +397,7 @@ namespace DalvaLin.Core
                         {
                             case GoogleDriveItemStatus.Owned:
                                 {
-                                    // Under the Trashed status the filter compares the caller's
+                                    // Under the Owned status the filter compares the caller's
                                     // role on the file with a stored role name rather than reading
                                     // a trashed label.
                                     if (file.UserPermission.Role == StringTable.ReadEmbeddedString(6245))
