@@ -19,17 +19,25 @@ namespace DalvaLin.Core
 
         protected override void Execute()
         {
+            MigrateLevels(null);
+        }
+
+        /// <summary>
+        /// Migrates the owner's items (all owners' when null) as the item type of the job's source.
+        /// </summary>
+        protected void MigrateLevels(string owner)
+        {
             if (Configuration.SourceConfiguration.SourceType == MigrationSourceType.GoogleDrive)
-                MigrateLevels<GoogleDriveItem>(null);
+                MigrateLevels<GoogleDriveItem>(owner);
             else
-                MigrateLevels<FileSystemItem>(null);
+                MigrateLevels<FileSystemItem>(owner);
         }
 
         /// <summary>
         /// Migrates the New items of the owner (of all owners when null) until none is left or the job
         /// is cancelled. A failed item stays New while it has retries left, so its level comes again.
         /// </summary>
-        protected void MigrateLevels<T>(string owner) where T : DataItem
+        private void MigrateLevels<T>(string owner) where T : DataItem
         {
             using (var taskManager = new TaskManager<ItemMigrationResult>(Configuration.ThreadCount))
             {

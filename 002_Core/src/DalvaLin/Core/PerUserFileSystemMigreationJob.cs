@@ -21,10 +21,7 @@ namespace DalvaLin.Core
             {
                 if (IsCancellationRequested)
                     break;
-                if (Configuration.SourceConfiguration.SourceType == MigrationSourceType.GoogleDrive)
-                    MigrateLevels<GoogleDriveItem>(owner);
-                else
-                    MigrateLevels<FileSystemItem>(owner);
+                MigrateLevels(owner);
             }
         }
     }
