@@ -82,7 +82,7 @@ namespace DalvaLin.Core
         #region Property SourceType
 
         /// <summary>
-        /// Reported as Distributed, which tells callers to enumerate items in distributed mode.
+        /// Reported as SkyDrive.
         /// </summary>
         public MigrationSourceType SourceType { get { return MigrationSourceType.SkyDrive; } }
 
