@@ -71,7 +71,6 @@ namespace DalvaLin.Common
         [Description("Amazon access key id.")]
         [DisplayName("Access Key Id")]
         [ReadOnly(false)]
-        [DataMember]
         [XmlIgnore]
         public string AccessKeyId
         {
@@ -82,8 +81,8 @@ namespace DalvaLin.Common
 
             set
             {
-                // Null or empty is rejected, so a configuration restored without a key fails here
-                // rather than holding an empty credential.
+                // Null or empty is rejected where a key is entered; a restored configuration takes
+                // its key through EncryptedAccessKeyId.
                 if (string.IsNullOrEmpty(value))
                 {
                     throw new ArgumentException("Property value can't be null or empty");
@@ -103,15 +102,16 @@ namespace DalvaLin.Common
             get
             {
                 // Only the encrypted form is meant for the configuration file; the plain key is
-                // marked XmlIgnore. A null key yields an empty string instead of encrypting null.
+                // marked XmlIgnore and is no data member. A null key yields an empty string
+                // instead of encrypting null.
                 return this.AccessKeyId != null ? DalvaLin.Utils.Encryption.RijndaelEncrypt(this.AccessKeyId) : string.Empty;
             }
 
             set
             {
-                // The decrypted text goes through the AccessKeyId setter, so a value that decrypts
-                // to null or empty throws during restore.
-                this.AccessKeyId = DalvaLin.Utils.Encryption.RijndaelDecrypt(value);
+                // The decrypted text is stored as it is, so a configuration saved before its key
+                // was entered loads with the key empty.
+                this.accessKeyId = DalvaLin.Utils.Encryption.RijndaelDecrypt(value);
             }
         }
 
@@ -119,7 +119,6 @@ namespace DalvaLin.Common
         [Description("Amazon secret access key id.")]
         [DisplayName("Secret Key Access Id")]
         [ReadOnly(false)]
-        [DataMember]
         [XmlIgnore]
         public string SecretAccessKeyId
         {
@@ -148,16 +147,15 @@ namespace DalvaLin.Common
         {
             get
             {
-                // A null secret serializes as an empty string, which the setter on restore will
-                // refuse.
+                // A null secret serializes as an empty string, which restores as an empty secret.
                 return this.SecretAccessKeyId != null ? DalvaLin.Utils.Encryption.RijndaelEncrypt(this.SecretAccessKeyId) : string.Empty;
             }
 
             set
             {
-                // Routes through SecretAccessKeyId so the same non-empty rule applies to the
-                // restored secret.
-                this.SecretAccessKeyId = DalvaLin.Utils.Encryption.RijndaelDecrypt(value);
+                // Stored as it is, like the access key, so a secret that was never entered
+                // restores as empty.
+                this.secretAccessKeyId = DalvaLin.Utils.Encryption.RijndaelDecrypt(value);
             }
         }
 
@@ -266,7 +264,7 @@ namespace DalvaLin.Common
             if (amazonDestinationConfiguration != null)
             {               
                 // The plain keys are copied first and then overwritten by decrypting the encrypted
-                // copies; both paths pass the same non-empty checks, so a source with missing keys
+                // copies; the plain keys pass the non-empty checks, so a source with missing keys
                 // throws before the remaining fields are copied.
                 this.AccessKeyId = amazonDestinationConfiguration.AccessKeyId;
                 this.SecretAccessKeyId = amazonDestinationConfiguration.SecretAccessKeyId;

@@ -243,8 +243,9 @@ namespace DalvaLin.Common
                 this.DestinationType = googleDriveDestinationConfiguration.DestinationType;
                 this.EmailNotification = googleDriveDestinationConfiguration.EmailNotification;
                 this.MigrationConcept = googleDriveDestinationConfiguration.MigrationConcept;
-                // Convert, CopyPermissions and OwnerRoleInDest are not among the copied fields, so
-                // they keep this instance's current values.
+                this.Convert = googleDriveDestinationConfiguration.Convert;
+                this.CopyPermissions = googleDriveDestinationConfiguration.CopyPermissions;
+                this.OwnerRoleInDest = googleDriveDestinationConfiguration.OwnerRoleInDest;
                 this.PreserveModificationDate = googleDriveDestinationConfiguration.PreserveModificationDate;
             }
 

@@ -136,7 +136,9 @@ namespace DalvaLin.Common
             }
             catch
             {
-                return googleFile.ExportLinks["application/pdf"];
+                // Neither the chosen format nor PDF: the item has no export link.
+                string pdfLink;
+                return googleFile.ExportLinks.TryGetValue("application/pdf", out pdfLink) ? pdfLink : String.Empty;
             }
         }
     }

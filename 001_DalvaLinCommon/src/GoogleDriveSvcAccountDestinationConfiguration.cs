@@ -203,10 +203,9 @@ namespace DalvaLin.Common
 
             set
             {
-                // Null, empty and non-existent paths are all rejected. This means any assignment,
-                // including one from Replace or from loading a saved configuration, needs the file
-                // to exist on this machine at that moment.
-                if (string.IsNullOrEmpty(value) || !File.Exists(value))
+                // No file (the default) is taken, and gives an empty mapping; a named file must
+                // exist on this machine at that moment.
+                if (!string.IsNullOrEmpty(value) && !File.Exists(value))
                 {
                     throw new FileNotFoundException("Please select an existing file.");
                 }
@@ -222,11 +221,13 @@ namespace DalvaLin.Common
             if (destinationConfiguration is GoogleDriveSvcAccountDestinationConfiguration destinationConfigurationReplace)
             {
                 // Copying is done through the setters in this order. If the source chunk size is
-                // too large or its mapping file is missing, an exception stops the copy partway:
-                // earlier fields are already overwritten and AuthorizationData is not replaced.
+                // too large, an exception stops the copy before anything is overwritten. The
+                // mapping file name is taken as it is, whether or not the file is here.
                 ChunkSize = destinationConfigurationReplace.ChunkSize;
-                UserEmailMappingFileName = destinationConfigurationReplace.UserEmailMappingFileName;
+                _UserEmailMappingFileName = destinationConfigurationReplace.UserEmailMappingFileName;
                 DestinationRootFolder = destinationConfigurationReplace.DestinationRootFolder;
+                DestinationRootFolderId = destinationConfigurationReplace.DestinationRootFolderId;
+                Convert = destinationConfigurationReplace.Convert;
                 // DestinationType and MigrationConcept have empty setters, so these two
                 // assignments leave both values unchanged.
                 DestinationType = destinationConfigurationReplace.DestinationType;

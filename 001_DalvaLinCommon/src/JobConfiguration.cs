@@ -299,7 +299,6 @@ namespace DalvaLin.Common
         [DisplayName("SMTP Password")]
         [Description("Email password for the From user.")]
         [PasswordPropertyText(true)]
-        [DataMember]
         public string Password
         {
             get { return _password; }
@@ -307,8 +306,8 @@ namespace DalvaLin.Common
         }
 
         /// <summary>
-        /// Password is excluded from XML by XmlIgnore, so XML files carry the secret only through
-        /// this encrypted form.
+        /// Password is excluded from XML by XmlIgnore and is no data member, so XML files and
+        /// service messages carry the secret only through this encrypted form.
         /// </summary>
         [Browsable(false)]
         [DataMember]

@@ -49,7 +49,6 @@ namespace DalvaLin.Common
 		}
 
 		private string _password;
-        [DataMember]
 		[ReadOnly(false)]
 		[Description("SkyDrive account password.")]
 		[DisplayName("SkyDrive Password")]

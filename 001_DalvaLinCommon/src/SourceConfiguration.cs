@@ -112,7 +112,9 @@ namespace DalvaLin.Common
             var t = sourceConfiguration as FileSystemSourceConfiguration;
             if (t != null)
             {
-                SourceRootFolder = t.SourceRootFolder;
+                // Taken as it is: the other instance's setter has checked it, and an unset folder
+                // stays unset.
+                _sourceRootFolder = t.SourceRootFolder;
                 SourceType = t.SourceType;
             }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Security.AccessControl;
 using System.Threading;
 using DalvaLin.Common;
@@ -46,6 +47,67 @@ public class CommonTests : IDisposable
         Assert.Equal("secret", destination.SecretAccessKeyId);
         Assert.Equal("bucket", destination.BucketName);
         Assert.Equal(folder, ((FileSystemSourceConfiguration)loaded.SourceConfiguration).SourceRootFolder);
+
+        // saved before the keys and the mapping file were entered
+        job.DestinationConfiguration = new AmazonS3DestinationConfiguration { BucketName = "bucket" };
+        job.SaveToXml(file);
+        Assert.Equal(string.Empty, ((AmazonS3DestinationConfiguration)JobConfiguration.LoadFromXml(file).DestinationConfiguration).AccessKeyId);
+        job.DestinationConfiguration = new GoogleDriveSvcAccountDestinationConfiguration();
+        job.SaveToXml(file);
+        Assert.Equal(string.Empty, ((GoogleDriveSvcAccountDestinationConfiguration)JobConfiguration.LoadFromXml(file).DestinationConfiguration).UserEmailMappingFileName);
+    }
+
+    [Fact]
+    public void ConfigurationCrossesTheServiceWithSecretsEncrypted()
+    {
+        var job = S3Job("job1", folder, "bucket");
+        job.Password = "smtp-pass";
+        var serializer = new DataContractSerializer(typeof(JobConfiguration));
+        using (var stream = new MemoryStream())
+        {
+            serializer.WriteObject(stream, job);
+            var text = System.Text.Encoding.UTF8.GetString(stream.ToArray());
+            Assert.DoesNotContain("smtp-pass", text);
+            Assert.DoesNotContain(">secret<", text);
+            stream.Position = 0;
+            var received = (JobConfiguration)serializer.ReadObject(stream);
+            Assert.Equal("smtp-pass", received.Password);
+            Assert.Equal("secret", ((AmazonS3DestinationConfiguration)received.DestinationConfiguration).SecretAccessKeyId);
+        }
+    }
+
+    [Fact]
+    public void ReplaceTakesEverySettingOfTheEditedConfiguration()
+    {
+        var google = new GoogleDriveDestinationConfiguration();
+        google.Replace(new GoogleDriveDestinationConfiguration { Convert = true, CopyPermissions = true, OwnerRoleInDest = GoogleDriveItemOwnerInDest.NoPermission });
+        Assert.True(google.Convert && google.CopyPermissions);
+        Assert.Equal(GoogleDriveItemOwnerInDest.NoPermission, google.OwnerRoleInDest);
+
+        var mapping = Path.Combine(folder, "map.csv");
+        File.WriteAllText(mapping, "");
+        var serviceAccount = new GoogleDriveSvcAccountDestinationConfiguration { UserEmailMappingFileName = mapping };
+        serviceAccount.Replace(new GoogleDriveSvcAccountDestinationConfiguration { Convert = true, DestinationRootFolderId = "root-id", DefaultUser = "user@example.com" });
+        Assert.True(serviceAccount.Convert);
+        Assert.Equal("root-id", serviceAccount.DestinationRootFolderId);
+        Assert.Equal("user@example.com", serviceAccount.DefaultUser);
+        Assert.Equal(string.Empty, serviceAccount.UserEmailMappingFileName);
+
+        var source = new FileSystemSourceConfiguration { SourceRootFolder = folder };
+        var authorization = new GoogleAuthorizationData();
+        source.Replace(new FileSystemSourceConfiguration { AuthorizationData = authorization });
+        Assert.Same(authorization, source.AuthorizationData);
+    }
+
+    [Fact]
+    public void GoogleDocumentWithoutItsExportFormatHasNoLink()
+    {
+        var file = new Google.Apis.Drive.v2.Data.File
+        {
+            Title = "doc", MimeType = GoogleConstants.GOOGLE_DOC_MIME_TYPE,
+            ExportLinks = new Dictionary<string, string> { { "text/plain", "http://localhost/doc.txt" } }
+        };
+        Assert.Equal(string.Empty, new GoogleDriveItem(file, new GoogleDriveSourceConfiguration()).URI);
     }
 
     [Fact]
