@@ -116,6 +116,19 @@ public class CoreTests : IDisposable
             job.Wait();
             Assert.Contains(job.Status, new[] { JobStatus.NotStarted, JobStatus.Stopped });
 
+            job.Start();
+            job.Wait();
+            var prepared = job.ItemsCount;
+            Assert.Equal(6, prepared);
+            if (job.Status == JobStatus.Failed || job.Status == JobStatus.Finished)
+                job.Reprocess();
+            job.Start();
+            job.Stop();
+            job.Wait();
+            Assert.Equal(JobStatus.Stopped, job.Status);
+            using (var dao = DalvaLin.Dao.DaoFactory.Create(name))
+                Assert.Equal(prepared, dao.GetTotalItems());
+
             RunToTheEnd(job);
             Assert.Equal(JobStatus.Failed, job.Status);
             Assert.Equal("charlie", File.ReadAllText(Path.Combine(bucket, "Root", "sub", "deep", "c.txt")));
@@ -126,6 +139,14 @@ public class CoreTests : IDisposable
             using (var dao = DalvaLin.Dao.DaoFactory.Create(name))
                 Assert.Equal(0, dao.GetTotalItems());
         }
+    }
+
+    [Fact]
+    public void SourceWalkGivesEachFolderItsOwnChildCountOnArrival()
+    {
+        var source = new FileSystemSource(CommonTests.S3Job(name, tree, name));
+        var folders = source.EnumerateItems(false).Cast<FileSystemItem>().Where(i => i.IsDirectory).ToDictionary(i => i.Name, i => i.DirectoryChildsCount);
+        Assert.Equal(new[] { 0, 1, 2 }, new[] { folders["empty"], folders["deep"], folders["sub"] });
     }
 
     [Fact]

@@ -152,7 +152,16 @@ namespace DalvaLin.Core
                             InputStream = migrationSource.GetDataItemContent(item.URI),
                         };
 
-                        putObjectRequest.Grants.AddRange(GetDataPermissions(item));
+                        try
+                        {
+                            putObjectRequest.Grants.AddRange(GetDataPermissions(item));
+                        }
+                        catch
+                        {
+                            // The content is open already; it is closed before the error goes on.
+                            putObjectRequest.InputStream.Dispose();
+                            throw;
+                        }
 
                         using (var response = s3Client.PutObject(putObjectRequest))
                         {

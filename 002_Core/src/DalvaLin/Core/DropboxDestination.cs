@@ -194,7 +194,7 @@ namespace DalvaLin.Core
                 {
                     // The upload target is the parent path plus the name. Whether an existing file
                     // is replaced depends on the Overwrite setting.
-                    Entry entry = _dropbox.UploadFile(new StreamResource(_migrationSource.GetDataItemContent(item.URI)), item.ThirdPartyParentId + item.Name + "/", _destinationConfiguration.Overwrite, null);
+                    Entry entry = _dropbox.UploadFile(new StreamResource(_migrationSource.GetDataItemContent(item.URI)), item.ThirdPartyParentId + item.Name, _destinationConfiguration.Overwrite, null);
 
                     // A slash is appended so file ids have the same trailing-slash form as folder
                     // ids.

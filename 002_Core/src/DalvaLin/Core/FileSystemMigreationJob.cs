@@ -192,6 +192,11 @@ namespace DalvaLin.Core
                     DataAccess.Commit();
                     CurrentLogger.Info(LogMessages.MigrationJobPrepareCompleted, Configuration.Name, stopwatch.Elapsed.TotalMilliseconds);
                 }
+                else
+                {
+                    // An empty listing, or one rolled back above: the transaction is closed.
+                    DataAccess.Commit();
+                }
             }
         }
 
@@ -239,10 +244,11 @@ namespace DalvaLin.Core
                     Status = IsCancellationRequested ? JobStatus.Stopped : JobStatus.Finished;
                     CurrentLogger.Debug(LogMessages.JobStatus, Configuration.Name, Status);
                 }
-                else
+                else if (Status == JobStatus.Preparing)
                 {
-                    // Cancellation before Running discards the prepared item list and returns
-                    // the job to NotStarted, so the next run prepares again from scratch.
+                    // Cancellation before Running discards the item list this run prepared and
+                    // returns the job to NotStarted, so the next run prepares again from scratch.
+                    // A resumed job keeps its items and its status.
                     DataAccess.Reset();
                     Status = JobStatus.NotStarted;
                     CurrentLogger.Debug(LogMessages.JobStatus, Configuration.Name, Status);

@@ -178,11 +178,10 @@ namespace DalvaLin.Core
                 }
 
                 if (directory.IsDirectory) {
+                    // Set before the yield, so a consumer reading the item as it arrives sees the
+                    // subfolder's own child count.
+                    directory.DirectoryChildsCount = Directory.EnumerateDirectories(directory.URI).Count() + Directory.EnumerateFiles(directory.URI).Count();
                     yield return directory;
-                    // This is set after the yield, so a consumer reading the item as it arrives
-                    // sees zero. It holds the child count of the folder being walked, not of this
-                    // subfolder.
-                    directory.DirectoryChildsCount = directories.Count + files.Count;
                     // Recursion always passes false, so only the outermost call can take the
                     // distributed branch.
                     foreach (var t in EnumerateServerFiles(directory.URI, false, level + 1)) {

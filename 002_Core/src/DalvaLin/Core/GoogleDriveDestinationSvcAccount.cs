@@ -156,8 +156,8 @@ namespace DalvaLin.Core
 
 			var shouldRetry = true;
 			// At most five attempts; each success path breaks, and a non-retryable error rethrows,
-			// so the loop only repeats after a rate-limit error. After the fifth failed attempt
-			// the method returns without an exception and without a destination id.
+			// so the loop only repeats after a rate-limit error. The fifth failed attempt
+			// rethrows its error.
 			for( var i = 0; i < 5 && shouldRetry != false; i++ )
 			{
 				shouldRetry = false;
@@ -215,11 +215,11 @@ namespace DalvaLin.Core
 				}
 				catch( GoogleApiRequestException e )
 				{
-					if( IsRetryAllowedStatus( e ) )
+					if( IsRetryAllowedStatus( e ) && i < 4 )
 					{
 						shouldRetry = true;
 						// Backoff doubles per attempt plus up to 1000 ms of jitter: attempt 0
-						// waits 1000 to 2000 ms, attempt 4 waits 16000 to 17000 ms.
+						// waits 1000 to 2000 ms, attempt 3 waits 8000 to 9000 ms.
 						var stime = ( 1 << i ) * 1000 + new Random().Next( 1001 );
 						_logger.Error( "Retrying because error occured in GoogleDrive request. i => {0}; stime => {1}", i, stime );
 						Thread.Sleep( stime );
@@ -500,7 +500,7 @@ namespace DalvaLin.Core
 			}
 			catch( Exception ex )
 			{
-				_logger.Warn( "Could not set permission for user {0} on item {1}, error: {2}", permission.Value, string.Empty, ex.Message );
+				_logger.Warn( "Could not set permission for user {0} on item {1}, error: {2}", permission.Value, itemId, ex.Message );
 			}
 		}
 

@@ -359,7 +359,7 @@ namespace DalvaLin.Core
 
                     // At most MaxRetryCount fetch attempts per page. If every attempt is rate
                     // limited, currentPage stays null and the loop over its items throws, which
-                    // the outer catch turns into the end of enumeration.
+                    // the outer catch passes on, so no partial list is taken as the whole.
                     for (int i = 0; i < MaxRetryCount && retry; i++)
                     {
                         retry = false;
@@ -384,8 +384,7 @@ namespace DalvaLin.Core
                             else
                             {
                                 // Any error other than a rate limit leaves this retry loop at
-                                // once; the outer catch then clears the page token, so only the
-                                // pages already read are returned.
+                                // once; the outer catch clears the page token and passes it on.
                                 throw;
                             }
                         }
@@ -397,9 +396,8 @@ namespace DalvaLin.Core
                         {
                             case GoogleDriveItemStatus.Owned:
                                 {
-                                    // Under the Owned status the filter compares the caller's
-                                    // role on the file with a stored role name rather than reading
-                                    // a trashed label.
+                                    // Under the Owned status the filter keeps the files on which
+                                    // the caller's role is the stored owner role name.
                                     if (file.UserPermission.Role == StringTable.ReadEmbeddedString(6245))
                                     {
                                         users.Add(file);
@@ -435,8 +433,9 @@ namespace DalvaLin.Core
                 catch (Exception)
                 {
                     // In the event an exception was thrown while retrieving files, default page token
-                    // to null
+                    // to null; the listing fails rather than return only the pages read so far
                     request.PageToken = null;
+                    throw;
                 }
             }
             while (!string.IsNullOrEmpty(request.PageToken));
@@ -492,10 +491,9 @@ namespace DalvaLin.Core
                     googleDriveItems.Add(new GoogleDriveItem(child, this.googleDriveSourceConfiguration, i));
                 }
 
-                // The level passed down grows with every sibling processed, because ++i changes i
-                // for the rest of this loop too. With two roots, children of the first recurse at
-                // level 2 and children of the second at level 3.
-                this.GetChildDataItems(children, allItems, googleDriveItems, ++i);
+                // Every sibling passes the same next level down: with two roots, the children of
+                // both recurse at level 2.
+                this.GetChildDataItems(children, allItems, googleDriveItems, i + 1);
             }
         }
 
