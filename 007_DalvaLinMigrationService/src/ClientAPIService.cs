@@ -65,12 +65,12 @@ namespace DalvaLin.MigrationService
                         {
                             case MigrationConcept.Level :
                             {
-						        jobList_.Add(new PerLevelFileSystemMigreationJob(config));
+						        lock (jobList_) jobList_.Add(new PerLevelFileSystemMigreationJob(config));
 						        break;
                             }
                             case MigrationConcept.User :
                             {
-                                jobList_.Add(new PerUserFileSystemMigreationJob(config));
+                                lock (jobList_) jobList_.Add(new PerUserFileSystemMigreationJob(config));
                                 break;
                             }        
                         }
@@ -78,6 +78,7 @@ namespace DalvaLin.MigrationService
 					}
 					
 					default:
+						Directory.Delete(GetJobFolder(config.Name), true);
 						throw new FaultException("Job type is not supported.");
 				}
 			}
@@ -109,7 +110,7 @@ namespace DalvaLin.MigrationService
 				File.Delete(GetJobDatabaseFile(job.Configuration.Name));
 				File.Delete(GetJobConfigurationFile(job.Configuration.Name));
 				Directory.Delete(GetJobFolder(job.Configuration.Name), true);
-				jobList_.RemoveAt(jobId);
+				lock (jobList_) jobList_.RemoveAt(jobId);
 
 				logger_.Info("Job {0} successfully deleted.", job.Configuration.Name);
 			}
@@ -127,6 +128,8 @@ namespace DalvaLin.MigrationService
 				Job job = GetJobAt(jobId);
 
 				CheckJobIsRunning(job);
+				// The job's folder, files and database are named after the job, so its name stays.
+				if (config.Name != job.Configuration.Name) throw new FaultException("Job name cannot be changed.");
 
 				string configFile = GetJobConfigurationFile(config.Name);
 				job.Configuration.Replace(config);
@@ -300,7 +303,11 @@ namespace DalvaLin.MigrationService
 
 		private void Refresh(object state)
 		{
-			foreach (Job job in jobList_) {
+			// The timer runs beside the client calls, so it walks a copy of the list taken under
+			// the lock that guards the list's changes.
+			Job[] jobs;
+			lock (jobList_) jobs = jobList_.ToArray();
+			foreach (Job job in jobs) {
 				FileSystemMigreationJob fsJob = job as FileSystemMigreationJob;
 				if (fsJob != null && fsJob.Status == JobStatus.Running) {
 					try {
@@ -320,20 +327,27 @@ namespace DalvaLin.MigrationService
 			var tasks  = new List<Task>();
 
 			foreach (var f in files) {
-				var configuration = JobConfiguration.LoadFromXml(f);
-				
 				FileSystemMigreationJob job;
-                switch (configuration.DestinationConfiguration.MigrationConcept)
-                {
-                    case MigrationConcept.Level:
-                        job = new PerLevelFileSystemMigreationJob(configuration);
-                        break;
-                    case MigrationConcept.User:
-                        job = new PerUserFileSystemMigreationJob(configuration);
-                        break;
-                    default:
-                        throw new NotSupportedException("Migration concept type is not supported.");
-                }
+				try {
+					var configuration = JobConfiguration.LoadFromXml(f);
+
+					switch (configuration.DestinationConfiguration.MigrationConcept)
+					{
+						case MigrationConcept.Level:
+							job = new PerLevelFileSystemMigreationJob(configuration);
+							break;
+						case MigrationConcept.User:
+							job = new PerUserFileSystemMigreationJob(configuration);
+							break;
+						default:
+							throw new NotSupportedException("Migration concept type is not supported.");
+					}
+				}
+				catch (Exception e) {
+					// A job that can't be loaded is logged and left out; the others still load.
+					logger_.ErrorException(string.Format("Job '{0}' could not be loaded.", f), e);
+					continue;
+				}
                 
 				if (job.Configuration.AutoStart && job.Status == JobStatus.Stopped) {
 					tasks.Add(Task.Factory.StartNew(() => StartJob(job)));

@@ -37,6 +37,7 @@ namespace DalvaLin.MigrationService
 			try
 			{
 				var config = JobConfiguration.LoadFromXml(CheckJobPath(Path.Combine(jobsPath_, jobName, jobName + CONFIG_FILE_EXT)));
+				if (dao_ != null) dao_.Dispose();
 				dao_ = DaoFactory.Create(config.Name, DaoFactory.DatabaseType.SQLite, true);
 				var jobReportData = new JobReportData();
 				jobReportData.Name                             = config.Name;
@@ -66,6 +67,7 @@ namespace DalvaLin.MigrationService
 		{
 			try
 			{
+				if (dao_ != null) dao_.Dispose();
 				dao_ = DaoFactory.Create(jobName, DaoFactory.DatabaseType.SQLite, true);
 				return dao_.GetErrorDetailReport();
 			}
@@ -80,6 +82,7 @@ namespace DalvaLin.MigrationService
 		{
 			try
 			{
+				if (dao_ != null) dao_.Dispose();
 				dao_ = DaoFactory.Create(jobName, DaoFactory.DatabaseType.SQLite, true);
 				return dao_.GetMigrationIntegrityReport();
 			}

@@ -67,6 +67,9 @@ public class ServiceTests
 
         job.Configuration.ReprocessFailures = true;
         client.EditJob(0, job.Configuration);
+        job.Configuration.Name = "svc-renamed";
+        Assert.ThrowsAny<FaultException>(() => client.EditJob(0, job.Configuration));
+        Assert.Equal("svc-s3", client.GetJobList().Single().Configuration.Name);
         for (var run = 0; run < 20 && job.ItemsProcessed < job.ItemsCount; run++)
         {
             client.StartJob(0, null, null);
