@@ -192,9 +192,12 @@ namespace DalvaLin.GUI
             }
 
             // The compatibility check runs before validation and before the Confirmed event. An
-            // incompatible pair leaves the dialog open and AutoValidate still enabled.
+            // incompatible pair leaves the dialog open with validation switched off again.
             if (!ValidateCompatibility())
+            {
+                AutoValidate = AutoValidate.Disable;
                 return;
+            }
 
             // Moving focus to OK makes the property grid validate and commit its editor. With
             // EnablePreventFocusChange, a failed validation keeps focus in the grid, so Focus
@@ -203,10 +206,13 @@ namespace DalvaLin.GUI
             {
                 var args = new CancelEventArgs();
                 // Subscribers can set Cancel to keep the dialog open. DialogResult is then left
-                // unset.
+                // unset and validation is switched off again.
                 OnConfirmed(args);
                 if (args.Cancel)
+                {
+                    AutoValidate = AutoValidate.Disable;
                     return;
+                }
 
                 DialogResult = System.Windows.Forms.DialogResult.OK;
             }
