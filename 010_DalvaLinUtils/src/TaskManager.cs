@@ -40,8 +40,8 @@ namespace DalvaLin.Utils
             foreach ( Task<T> task in tasks ) {
                 if ( !task.IsCompleted ) {
                     // Waits for unfinished tasks first, since a task can be disposed only once it
-                    // has completed.
-                    task.Wait();
+                    // has completed; a task's fault is left to whoever reads its result.
+                    ( (IAsyncResult)task ).AsyncWaitHandle.WaitOne();
                 }
                 task.Dispose();
             }
