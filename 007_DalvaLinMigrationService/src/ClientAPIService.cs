@@ -78,8 +78,8 @@ namespace DalvaLin.MigrationService
 					}
 					
 					default:
-						Directory.Delete(GetJobFolder(config.Name), true);
-						throw new FaultException("Job type is not supported.");
+						// Not a fault yet, so the general handler removes the folder just written.
+						throw new NotSupportedException("Job type is not supported.");
 				}
 			}
 			catch(FaultException e)
